@@ -1,0 +1,44 @@
+using System;
+using System.IO.Compression;
+using System.Security.Cryptography;
+using System.Xml.Linq;
+using Elmelia.Core.Ids;
+
+namespace Assets {
+    public sealed class AssetDescriptor2 {
+        private readonly AssetId assetId;
+        private readonly AssetMetaData metaData;
+        private readonly LedgerException coverImageLocation;
+        private readonly FileEntryList encryptedFiles;
+        private readonly bool isSubscriptionAsset;
+
+        public AssetDescriptor2(AssetId id, AssetMetaData md, FileEntryList ft, LedgerException cl, bool isSubscriptionAsset = false) {
+            assetId = id;
+            metaData = md;
+            encryptedFiles = ft;
+            coverImageLocation = cl;
+            this.isSubscriptionAsset = isSubscriptionAsset;
+        }
+
+        public AssetDescriptor2(XElement element) {
+            assetId = new AssetId(new Guid(element.Element("id").Value));
+            metaData = new AssetMetaData(element.Element("isbn"));
+            coverImageLocation = new LedgerException(element.Element("metaDataId").Value);
+            encryptedFiles = new FileEntryList(element.Element("eFilesId"));
+        }
+
+        public AssetId AssetId => assetId;
+        public AssetMetaData MetaData => metaData;
+        public LedgerException CoverImageLocation => coverImageLocation;
+        public FileEntryList EncryptedFiles => encryptedFiles;
+        public bool IsSubscriptionAsset => isSubscriptionAsset;
+
+        public XElement ToXml() {
+            return new XElement("Asset",
+                new XElement("id", this.AssetId.ToString()),
+                this.MetaData.ToXml(),
+                new XElement("metaDataId", coverImageLocation == null ? null : coverImageLocation.UriText),
+                this.EncryptedFiles.ToXElement());
+        }
+    }
+}
