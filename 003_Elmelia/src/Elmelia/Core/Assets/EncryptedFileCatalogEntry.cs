@@ -101,6 +101,9 @@ namespace Elmelia.Core.Assets
             FileId = new FileId(Guid.Parse(_bucket.GetStringValue(FILEID)));
             Location = new EncryptedFileLocation(_bucket.GetStringValue(LOCATION));
             ApproxSizeInKilobytes = _bucket.GetIntValue(APPROXSIZEINKILOBYTES);
+            // The fixed "Format" element that AsXElement writes is registered here, so a
+            // read-then-save does not add it again as an additional element.
+            _bucket.GetOptionalStringValue("Format");
             // An entry with no Format2 element is taken as Pdf. A present value that does not
             // parse, case-insensitively, becomes Unknown.
             if(el.Element(FORMAT) == null)
@@ -150,8 +153,8 @@ namespace Elmelia.Core.Assets
         public XElement AsXElement()
         {
             var el = AsXElement("EncryptedFileCatalogEntry");
-            // "Format" is never registered when reading, so on a read-then-save entry it also
-            // comes back as an additional element.
+            // "Format" is registered when reading, so it is written once here and not again as an
+            // additional element.
             el.Add(new XElement("Format", "Pdf"));
             el.Add(new XElement(FILEID, FileId.ToString()));
             el.Add(new XElement(LOCATION, Location.Location));
