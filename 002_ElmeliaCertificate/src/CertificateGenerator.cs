@@ -11,8 +11,8 @@ using Patagames.Pdf.Enums;
 namespace Elmelia.Certificate
 {
     /// <summary>
-    /// Lays certificate items out over the template's pages. Holds paging state in fields, so one
-    /// instance should run one Generate at a time.
+    /// Lays certificate items out over the template's pages. Holds paging state in fields, reset
+    /// where Generate starts, so one instance should run one Generate at a time.
     /// </summary>
     public class CertificateGenerator
     {
@@ -50,6 +50,10 @@ namespace Elmelia.Certificate
 
         public void Generate(Stream outputStream, Stream templateStream, CertificateInfo info)
         {
+            _itemIndex = 0;
+            _lastHeader = "";
+            _cleanPage = false;
+
             // The template's last page is the closing page. AddPage copies it to make each extra
             // page, and it is deleted before saving.
             UnpackTemplate(templateStream, out PdfDocument pdfTemplate, out TemplateDescription templateDescription);

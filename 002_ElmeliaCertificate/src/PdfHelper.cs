@@ -74,15 +74,11 @@ namespace Elmelia.Certificate
                 //try and add 
                 textObject.TextUnicode += word + " ";
 
-                //End of line
-                if (textObject.BoundingBox.Width + x > rightLimit)
+                //End of line. lastString holds the line before this word; it is empty when the
+                //first word alone overflows, and that word then stays unbroken on its own line.
+                if (textObject.BoundingBox.Width + x > rightLimit && !string.IsNullOrEmpty(lastString))
                 {
-                    // lastString holds the line before this word; it is empty when the first word
-                    // alone overflows.
-                    if (!string.IsNullOrEmpty(lastString))
-                    {
-                        textObject.TextUnicode = lastString;
-                    }
+                    textObject.TextUnicode = lastString;
 
                     if(addToPage)
                     {
