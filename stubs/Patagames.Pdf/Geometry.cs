@@ -17,13 +17,16 @@ public struct FS_RECTF
 {
     public FS_RECTF(float left, float top, float right, float bottom)
     {
-        left_ = left;
-        top_ = top;
-        right_ = right;
-        bottom_ = bottom;
+        Left = left;
+        Top = top;
+        Right = right;
+        Bottom = bottom;
     }
 
-    private readonly float left_, top_, right_, bottom_;
+    public float Left { get; }
+    public float Top { get; }
+    public float Right { get; }
+    public float Bottom { get; }
 
-    public float Width => right_ - left_;
+    public float Width => Right - Left;
 }
