@@ -22,22 +22,29 @@ public abstract class PdfPageObject
 /// </summary>
 public class PdfFormObject : PdfPageObject
 {
-    private readonly byte[] _documentBytes;
-    private readonly int _pageNumber;
+    // Opened once, when first drawn, and shared with the clones, which all draw the same page.
+    private readonly Lazy<XPdfForm> _form;
 
     internal PdfFormObject(byte[] documentBytes, int pageNumber)
+        : this(new Lazy<XPdfForm>(() =>
+        {
+            var form = XPdfForm.FromStream(new MemoryStream(documentBytes));
+            form.PageNumber = pageNumber;
+            return form;
+        }))
     {
-        _documentBytes = documentBytes;
-        _pageNumber = pageNumber;
     }
 
-    public override PdfPageObject Clone() => new PdfFormObject(_documentBytes, _pageNumber);
+    private PdfFormObject(Lazy<XPdfForm> form)
+    {
+        _form = form;
+    }
+
+    public override PdfPageObject Clone() => new PdfFormObject(_form);
 
     internal override void Draw(XGraphics gfx, float pageHeight)
     {
-        using var form = XPdfForm.FromStream(new MemoryStream(_documentBytes));
-        form.PageNumber = _pageNumber;
-        gfx.DrawImage(form, 0, 0);
+        gfx.DrawImage(_form.Value, 0, 0);
     }
 }
 
@@ -46,19 +53,17 @@ public class PdfTextObject : PdfPageObject
     private static readonly XGraphics MeasureContext =
         XGraphics.CreateMeasureContext(new XSize(10000, 10000), XGraphicsUnit.Point, XPageDirection.Downwards);
 
-    private readonly PdfFont _font;
-    private readonly float _fontSize;
+    private readonly XFont _font;
 
-    private PdfTextObject(string text, FS_POINTF location, PdfFont font, float fontSize)
+    private PdfTextObject(string text, FS_POINTF location, XFont font)
     {
         TextUnicode = text;
         Location = location;
         _font = font;
-        _fontSize = fontSize;
     }
 
     public static PdfTextObject Create(string text, float x, float y, PdfFont font, float fontSize)
-        => new PdfTextObject(text, new FS_POINTF(x, y), font, fontSize);
+        => new PdfTextObject(text, new FS_POINTF(x, y), font.ToXFont(fontSize));
 
     public string TextUnicode { get; set; }
 
@@ -74,16 +79,16 @@ public class PdfTextObject : PdfPageObject
     {
         get
         {
-            var size = MeasureContext.MeasureString(TextUnicode ?? "", _font.ToXFont(_fontSize));
+            var size = MeasureContext.MeasureString(TextUnicode ?? "", _font);
             return new FS_RECTF(Location.X, Location.Y + (float)size.Height, Location.X + (float)size.Width, Location.Y);
         }
     }
 
-    public override PdfPageObject Clone() => new PdfTextObject(TextUnicode, Location, _font, _fontSize);
+    public override PdfPageObject Clone() => new PdfTextObject(TextUnicode, Location, _font);
 
     internal override void Draw(XGraphics gfx, float pageHeight)
     {
-        gfx.DrawString(TextUnicode ?? "", _font.ToXFont(_fontSize), XBrushes.Black,
+        gfx.DrawString(TextUnicode ?? "", _font, XBrushes.Black,
             Location.X, pageHeight - Location.Y, XStringFormats.BaseLineLeft);
     }
 }
