@@ -476,7 +476,7 @@ namespace Elmelia.Certificate
             };
             
             //Remove all of the sub items from the first item
-            firstItem.SubItems.Clear();
+            firstItem.SubItems = new List<string>();
             //Add the sub items to the first cert until it wont fit on the page any more
             //then split additional sub items to the second cert
             bool isFirst = true;

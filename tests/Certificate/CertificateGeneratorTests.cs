@@ -97,9 +97,11 @@ public class CertificateGeneratorTests
     public void ASecondGenerateOnTheSameInstanceWritesTheSameCertificate()
     {
         var generator = new CertificateGenerator();
-        var info = Info(Item("Charts", 1), Item("Pilots", 2));
+        // The second item's sub-items are split across pages.
+        var info = Info(Item("Charts", 1), Item("Pilots", 2, 120));
 
         Assert.Equal(PageTexts(generator, info), PageTexts(generator, info));
+        Assert.Equal(120, info.CertificateItems[1].SubItems.Count);
     }
 
     [Fact]
