@@ -42,6 +42,22 @@ public class XmlModelTests
     }
 
     [Fact]
+    public void OlderSchemaMetaDataWritesBackOnlyTheElementsItWasReadWith()
+    {
+        var stored = XElement.Parse(
+            "<AssetMetaData><Schema>1</Schema><Author>A</Author><Categories /><Description>D</Description>" +
+            "<Edition>1</Edition><Languages /><Publishers /><Publisher>P</Publisher><Title>T</Title>" +
+            "<WellKnownEV>false</WellKnownEV><MetaDataCreatedDate>2026-03-01T00:00:00Z</MetaDataCreatedDate></AssetMetaData>");
+
+        var firstSave = new AssetMetaData(stored).AsXElement();
+        var secondSave = new AssetMetaData(firstSave).AsXElement();
+
+        Assert.Equal(firstSave.ToString(), secondSave.ToString());
+        Assert.DoesNotContain(secondSave.Elements(), e =>
+            new[] { "ProductCode", "SubTitle", "AssetType", "NewUntil" }.Contains(e.Name.LocalName));
+    }
+
+    [Fact]
     public void MetaDataComparesCreationDatesAndNamesTheProduct()
     {
         var entries = SampleCatalog().Entries.ToList();

@@ -257,8 +257,9 @@ public class AssetMetaData : MetaData
     }
 
     /// <summary>
-    /// Optional ids, the release date and Withdrawn are written only when set; the other fields are
-    /// always written, even when null.
+    /// Optional ids, the release date and Withdrawn are written only when set, and fields added in
+    /// later schemas only when the stored schema has them; the other fields are always written,
+    /// even when null.
     /// </summary>
     public XElement AsXElement()
     {
@@ -276,16 +277,19 @@ public class AssetMetaData : MetaData
             el.Add(new XElement(PARENTASSETID, ParentAssetId.ToString()));
         if (SeriesId != null)
             el.Add(new XElement(SERIESID, SeriesId.ToString()));
-        el.Add(new XElement(PRODUCTCODE, ProductCode));
+        if (Schema >= 2)
+            el.Add(new XElement(PRODUCTCODE, ProductCode));
         el.Add(new XElement(PUBLISHER, Publisher));
         if (ReleaseDate != null)
             el.Add(new XElement(RELEASEDATE, ReleaseDate.Value));
-        el.Add(new XElement(SUBTITLE, SubTitle));
+        if (Schema >= 2)
+            el.Add(new XElement(SUBTITLE, SubTitle));
         el.Add(new XElement(TITLE, Title));
         el.Add(new XElement(WELLKNOWNEV, UsesWellKnownEncryptionVector));
         if (Withdrawn)
             el.Add(new XElement(WITHDRAWN, Withdrawn));
-        el.Add(new XElement(ASSETTYPE, (int)AssetType));
+        if (Schema >= 3)
+            el.Add(new XElement(ASSETTYPE, (int)AssetType));
         el.Add(new XElement(KEYWORDS, Keywords));
         el.Add(new XElement(METADATACREATEDDATE, MetaDataCreatedDate));
         el.Add(new XElement(ISBN, Isbn));
@@ -293,7 +297,8 @@ public class AssetMetaData : MetaData
         // writes none back.
         var xm = AssetExtendedMetaDataField.ToXml(ExtendedMetaData);
         el.Add(xm);
-        el.Add(new XElement(NEWUNTIL, NewUntil));
+        if (Schema >= 4)
+            el.Add(new XElement(NEWUNTIL, NewUntil));
         el.Add(new XElement(UPDATEDTO, UpdatedTo));
 
         // Appends any stored values not read into properties, so unknown fields survive a round
