@@ -22,7 +22,7 @@ namespace App.Scanning
         public IEnumerable<SourceEntry> EnumerateEntries(DeviceKind a)
         {
             WmiDeviceFilter filter = new WmiDeviceFilter(a);
-            using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("root\\CIMV2", "select * from " + filter.ClassName))
+            using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("root\\CIMV2", "select * from " + filter.Class))
             {
                 using (ManagementObjectCollection managementObjectCollection = managementObjectSearcher.Get())
                 {
@@ -37,7 +37,7 @@ namespace App.Scanning
                             }
                             // The record can lack a value for the filter's property, and such
                             // records are skipped rather than yielded.
-                            object value = managementObject[filter.PropertyName];
+                            object value = managementObject[filter.Property];
                             if (value == null)
                             {
                                 continue;
@@ -115,7 +115,7 @@ namespace App.Scanning
         private byte[] ToCharBytes(string a)
         {
             byte[] array = new byte[a.Length];
-            for (int i = 0; i < a.Length; i += 2)
+            for (int i = 0; i < a.Length; i++)
             {
                 array[i] = (byte)a[i];
             }
