@@ -57,6 +57,7 @@ namespace Elmelia.Certificate
             // The template's last page is the closing page. AddPage copies it to make each extra
             // page, and it is deleted before saving.
             UnpackTemplate(templateStream, out PdfDocument pdfTemplate, out TemplateDescription templateDescription);
+            using PdfDocument loadedTemplate = pdfTemplate;
 
             _pencilCase = new PencilCase(pdfTemplate);
 
@@ -103,13 +104,16 @@ namespace Elmelia.Certificate
         private void UnpackTemplate(Stream templateStream, out PdfDocument pdfTemplate, out TemplateDescription description)
         {
             // The zip must hold entries named Template.pdf and Description.json; GetEntry returns
-            // null for a missing one.
-            ZipArchive archive = new ZipArchive(templateStream);
+            // null for a missing one. The caller's stream is left open.
+            using ZipArchive archive = new ZipArchive(templateStream, ZipArchiveMode.Read, true);
 
             // The PDF is copied into a seekable memory stream because a zip entry stream cannot
             // seek.
             MemoryStream memoryStream = new MemoryStream();
-            archive.GetEntry("Template.pdf").Open().CopyTo(memoryStream);
+            using(Stream templateEntry = archive.GetEntry("Template.pdf").Open())
+            {
+                templateEntry.CopyTo(memoryStream);
+            }
             memoryStream.Seek(0, SeekOrigin.Begin);
             pdfTemplate = PdfDocument.Load(memoryStream);
 

@@ -8,7 +8,7 @@ using SharpPage = PdfSharp.Pdf.PdfPage;
 
 namespace Patagames.Pdf.Net;
 
-public class PdfDocument
+public class PdfDocument : IDisposable
 {
     private readonly SharpDocument _document;
 
@@ -34,6 +34,8 @@ public class PdfDocument
     {
         _document.Save(stream, false);
     }
+
+    public void Dispose() => _document.Dispose();
 }
 
 public class PdfPageCollection : IEnumerable<PdfPage>
