@@ -23,7 +23,7 @@ namespace Assets
         {
             // The explicit cast parses the date ToXml wrote and throws if CreationDate is absent.
             CreationDate = (DateTime)x.Element("CreationDate");
-            foreach (var z in x.Elements())
+            foreach (var z in x.Elements("Asset"))
             {
                 _keys.Add(new AssetDescriptor2(z));
             }   

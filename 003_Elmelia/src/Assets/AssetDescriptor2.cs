@@ -22,9 +22,11 @@ namespace Assets {
 
         public AssetDescriptor2(XElement element) {
             assetId = new AssetId(new Guid(element.Element("id").Value));
-            metaData = new AssetMetaData(element.Element("isbn"));
+            metaData = new AssetMetaData(element.Element("AssetMetaData"));
             coverImageLocation = new LedgerException(element.Element("metaDataId").Value);
             encryptedFiles = new FileEntryList(element.Element("eFilesId"));
+            // A missing element reads as false.
+            isSubscriptionAsset = (bool?)element.Element("IsSubscriptionAsset") ?? false;
         }
 
         public AssetId AssetId => assetId;
@@ -38,7 +40,8 @@ namespace Assets {
                 new XElement("id", this.AssetId.ToString()),
                 this.MetaData.ToXml(),
                 new XElement("metaDataId", coverImageLocation == null ? null : coverImageLocation.UriText),
-                this.EncryptedFiles.ToXElement());
+                this.EncryptedFiles.ToXElement(),
+                new XElement("IsSubscriptionAsset", IsSubscriptionAsset));
         }
     }
 }

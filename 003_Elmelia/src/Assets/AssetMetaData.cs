@@ -110,9 +110,8 @@ namespace Assets
             var parentAssetId = Reader.ReadString("ParentAssetId");
             if (!string.IsNullOrEmpty(parentAssetId))
             {
-                // int.Parse uses the current culture and throws FormatException if the stored text
-                // is not an integer, so only numeric parent ids load.
-                ParentAssetId = new AssetId(int.Parse(parentAssetId));
+                // ToXml writes the parent id as Guid text, so it is parsed back as a Guid.
+                ParentAssetId = new AssetId(Guid.Parse(parentAssetId));
             }
             else
             {

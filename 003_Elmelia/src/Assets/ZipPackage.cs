@@ -40,7 +40,17 @@ namespace Assets
                 mode == ZipArchiveMode.Read ? FileAccess.Read : FileAccess.ReadWrite,
                 mode == ZipArchiveMode.Read ? FileShare.Read : FileShare.None);
             
-            Archive = new ZipArchive(file, mode);
+            // A file that is no zip makes the constructor throw; the file is closed before the
+            // exception leaves.
+            try
+            {
+                Archive = new ZipArchive(file, mode);
+            }
+            catch
+            {
+                file.Dispose();
+                throw;
+            }
         }
 
         internal ZipPackage(Stream file)

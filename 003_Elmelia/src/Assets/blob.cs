@@ -76,7 +76,7 @@ namespace Assets
                     foreach (var element in elements)
                     {
                         // An element named Size holding 4 becomes the item text Size, =, 4.
-                        text.AppendFormat("<li>{0}, {1}, {2}</li>", element.Name.LocalName, "=", element.Value);
+                        text.AppendFormat("<li>{0}, {1}, {2}</li>", element.Name.LocalName, "=", System.Net.WebUtility.HtmlEncode(element.Value));
                     }
                     text.Append("</ul>");
                 }
