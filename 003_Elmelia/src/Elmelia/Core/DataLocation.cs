@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
 
 namespace Elmelia.Core
 {
@@ -62,8 +61,9 @@ namespace Elmelia.Core
         public override string ToString() => Location;
 
         /// <summary>
-        /// Last path segment with URL escapes decoded, so "my%20file.pdf" becomes "my file.pdf".
+        /// Last path segment with URL escapes decoded, so "my%20file.pdf" becomes "my file.pdf" and
+        /// a plus sign stays a plus sign.
         /// </summary>
-        public string FileName => WebUtility.UrlDecode(_location.Segments.Last());
+        public string FileName => Uri.UnescapeDataString(_location.Segments.Last());
     }
 }

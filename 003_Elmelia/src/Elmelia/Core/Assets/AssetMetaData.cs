@@ -346,7 +346,7 @@ public class AssetMetaData : MetaData
         builder.AppendLine("AssetType: " + AssetType);
         builder.AppendLine("ISBN: " + Isbn);
         builder.AppendLine("ExtendedMetadata: " + (ExtendedMetaData != null && ExtendedMetaData.Any()
-            ? string.Join(", ", ExtendedMetaData)
+            ? string.Join(", ", ExtendedMetaData.Select(f => f.Name + "=" + f.Value))
             : "(none)"));
 
         AppendAdditionalBucketData(builder);

@@ -14,7 +14,7 @@ public class CoverImage
     public string GenerateHash()
     {
         // The MD5 value acts as a change marker in base64, 24 characters for its 16 bytes.
-        var md5 = MD5.Create();
+        using var md5 = MD5.Create();
         var hashBytes = md5.ComputeHash(Data);
         return Convert.ToBase64String(hashBytes);
     }
