@@ -1,96 +1,44 @@
-/*
- * Asset counterpart of AccountId with the same equality design. The typed Equals compares values
- * taken through MixedHolder002, the object overload and the named operator methods delegate to it,
- * and GetHashCode hashes that value. It adds a parameterless constructor reachable only inside the
- * class and a CreateNew factory.
- */
 using System;
-using Assets;
+using System.Collections.Generic;
 
 namespace Elmelia.Core.Ids
 {
     /// <summary>
-    /// Asset reference id.
+    /// Typed asset identifier; GenerateNew draws a fresh random GUID.
     /// </summary>
-    [Serializable()]
-    public class AssetId : IdentifierBase, IEquatable<AssetId>
+    [Serializable]
+    public class AssetId : GuidBasedId, IEquatable<AssetId>
     {
-        /// <summary>
-        /// .ctor
-        /// </summary>
-        public AssetId(Guid id)
-        : base(id) { }
+        public static AssetId GenerateNew() => new AssetId();
 
         /// <summary>
-        /// .ctor
-        /// </summary>
-        public AssetId(string id)
-        : base(id) { }
-
-        /// <summary>
-        /// .ctor
+        /// Private, so the only way to get a new random id is through GenerateNew.
         /// </summary>
         private AssetId() { }
 
-        /// <summary>
-        /// Creates a new AssetId
-        /// </summary>
-        public static AssetId CreateNew()
+        public AssetId(Guid guid) : base(guid)
         {
-            return SingletonHolder027.c5c79d17435e191f68f945d8a728e6588();
         }
 
-        /// <summary>
-        /// Default equals
-        /// </summary>
-        public Boolean Equals(AssetId that)
+        public AssetId(string guid) : base(guid)
         {
-            // No == operator is overloaded here, so that != null compares references and cannot
-            // recurse.
-            return that != null ?
-                   MixedHolder002.c5c79d17435e191f68f945d8a728e6588(this) == MixedHolder002.c548f35371ad255b3f6c2316500ad9745(that) :
-                   ResourceBlob.ReadInt32(76) != 0;
         }
 
-        /// <summary>
-        /// Default equals for untyped comparison. 
-        /// This actually calls the typed version.
-        /// </summary>
+        public bool Equals(AssetId that)
+            => that != null && Guid.Equals(that.Guid);
+
         public override bool Equals(object that)
-        {
-            // Every argument passes through AssetIdCast.AsAssetId first, so untyped comparisons
-            // follow the same rule as typed ones.
-            return this.Equals(AssetIdCast.AsAssetId(that));
-        }
+            => Equals(that as AssetId);
 
-        /// <summary>
-        /// Default equals operator
-        /// </summary>
-        public static Boolean EqualityOperator(AssetId left, AssetId right)
-        {
-            return left != null ?
-                   left.Equals(right) :
-                   ReferenceEquals(right, AssetIdHolder119.Value);
-        }
+        public static bool operator ==(AssetId a, AssetId b)
+            => a is null ? b is null : a.Equals(b);
 
-        /// <summary>
-        /// Default not equals operator
-        /// </summary>
-        public static Boolean InequalityOperator(AssetId left, AssetId right)
-        {
-            // Turns the boolean from AssetIdComparer.IsEqual into 0 or 1 and compares it with a
-            // stored integer rather than negating it.
-            return (AssetIdComparer.IsEqual(left, right) ? 1 : 0) == ResourceBlob.ReadInt32(80);
-        }
+        public static bool operator !=(AssetId a, AssetId b)
+            => !(a == b);
 
-        /// <summary>
-        /// Default hashcode for object identity.
-        /// </summary>
         public override int GetHashCode()
         {
-            // Keep this in step with Equals: the hash must come from the same value that Equals
-            // compares.
-            return ResourceBlob.ReadInt32(84) + RegistrySlot22.c548f35371ad255b3f6c2316500ad9745(ValidatorDefault.c5c79d17435e191f68f945d8a728e6588(), MixedHolder002.c5c79d17435e191f68f945d8a728e6588(this));
+            return -737073652 + EqualityComparer<Guid>.Default.GetHashCode(Guid);
         }
     }
 }

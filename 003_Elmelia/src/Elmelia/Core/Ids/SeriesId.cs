@@ -1,75 +1,63 @@
 using System;
-using Assets;
+using System.Collections.Generic;
 
-namespace Elmelia.Core.Ids {
+namespace Elmelia.Core.Ids
+{
+    /// <summary>
+    /// One issue in a linked series; the text form is "guid:issue".
+    /// </summary>
     [Serializable]
-    public class SeriesId : IEquatable<SeriesId> {
-        private SeriesId(Guid linkId, uint issue) {
-            LinkId = linkId;
+    public class SeriesId : IEquatable<SeriesId>
+    {
+        public Guid LinkId { get; }
+        public uint Issue { get; }
+
+        /// <summary>
+        /// A new series starts at issue 1.
+        /// </summary>
+        public static SeriesId GenerateNew() => new SeriesId(Guid.NewGuid(), 1);
+
+        /// <summary>
+        /// Overflows silently from uint.MaxValue to 0 in the default unchecked context.
+        /// </summary>
+        public static SeriesId GenerateNext(SeriesId current) => new SeriesId(current.LinkId, current.Issue + 1);
+
+        public SeriesId(Guid groupId, uint issue)
+        {
+            LinkId = groupId;
             Issue = issue;
         }
 
-        public Guid LinkId { get; }
-        public UInt32 Issue { get; }
-
-        public static SeriesId Create() {
-            return new SeriesId(
-                Guid.NewGuid(),
-                (UInt32)ResourceBlob.ReadInt32(156));
-        }
-        public static SeriesId Parse(string s) {
-            char[] d;
-            string[] ss;
-
-            d = new char[1];
-            d[0] = (char)ResourceBlob.ReadInt32(172);
-
-            ss = s.Split(d);
-
-            if (ss.Length != 2) {
-                throw new FormatException(string.Format(StringResource.ReadString(2114), s));
+        public static SeriesId FromString(string sSeriesId)
+        {
+            // A GUID contains no colon, so exactly two parts are expected.
+            string[] split = sSeriesId.Split(':');
+            if (split.Length != 2)
+            {
+                throw new Exception("Invalid SeriesId format " + sSeriesId);
             }
-
-            return new SeriesId(
-                new Guid(ss[0]),
-                Convert.ToUInt32(ss[1]));
+            // Throws if the GUID is malformed or the issue is not a non-negative integer.
+            return new SeriesId(Guid.Parse(split[0]), uint.Parse(split[1]));
         }
 
-        public override string ToString() {
-            return string.Format(StringResource.ReadString(2163), LinkId.ToString(), Issue);
-        }
-        public static SeriesId Next(SeriesId id) {
-            return new SeriesId(
-                id.LinkId,
-                id.Issue + (UInt32)ResourceBlob.ReadInt32(160));
-        }
-        public bool Equals(SeriesId that) {
-            return (
-                that != null && 
-                LinkId == that.LinkId && 
-                Issue == that.Issue);
-        }
-        public override bool Equals(object that) {
-            return Equals(that as SeriesId);
-        }
-        public static bool operator ==(SeriesId id, SeriesId that) {
-            if ((object)id != null) {
-                return id.Equals(that);
-            }
+        public override string ToString() => $"{LinkId.ToString()}:{Issue}";
 
-            return (object)that == null;
-        }
-        public static bool operator !=(SeriesId id1, SeriesId id2) {
-            return (id1 == id2) == false;
-        }
-        public override int GetHashCode() {
-            int h1, h2;
+        public bool Equals(SeriesId that)
+            => that != null && LinkId.Equals(that.LinkId) && Issue.Equals(that.Issue);
 
-            h1 = (int)Issue;
+        public override bool Equals(object that)
+            => Equals(that as SeriesId);
 
-            h2 = ResourceBlob.ReadInt32(196);
+        public static bool operator ==(SeriesId a, SeriesId b)
+            => a is null ? b is null : a.Equals(b);
 
-            return (h1 * h2) + LinkId.GetHashCode();
+        public static bool operator !=(SeriesId a, SeriesId b)
+            => !(a == b);
+
+        public override int GetHashCode()
+        {
+            // The cast wraps issues above int.MaxValue to negative, which is harmless for hashing.
+            return 1014331 * (int)Issue + EqualityComparer<Guid>.Default.GetHashCode(LinkId);
         }
     }
 }
