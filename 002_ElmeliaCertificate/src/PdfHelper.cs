@@ -115,7 +115,7 @@ namespace Elmelia.Certificate
             if(pencil.RightAlign)
             {
                 // Moves the text so its right edge sits on the right limit.
-                float textRightExtent = (float)(textObject.BoundingBox.Width);
+                float textRightExtent = textObject.BoundingBox.Width;
                 textObject.Location = new FS_POINTF(ToPdfUnits(right)  - textRightExtent, textObject.Location.Y);
             }
 

@@ -72,11 +72,11 @@ public class AssetExtendedMetaDataField
         foreach (var field in fields)
         {
             var el = new XElement("Field",
-                new XAttribute("name", field.Name as Object),
-                new XAttribute("searchable", field.Searchable as Object),
-                new XAttribute("filterable", field.Filterable as Object),
-                new XAttribute("type", field.Type as Object),
-                field.Text != null ? new XAttribute("text", field.Text as Object) : null,
+                new XAttribute("name", field.Name),
+                new XAttribute("searchable", field.Searchable),
+                new XAttribute("filterable", field.Filterable),
+                new XAttribute("type", field.Type),
+                field.Text != null ? new XAttribute("text", field.Text) : null,
                 field.Value);
             root.Add(el);
         }

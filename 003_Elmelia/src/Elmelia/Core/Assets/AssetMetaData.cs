@@ -252,8 +252,7 @@ public class AssetMetaData : MetaData
         var updated = _bucket.GetOptionalDateTimeValue(UPDATEDTO);
         // The stored value is rebuilt into a DateTimeOffset using the offset its DateTimeKind
         // implies, local for Unspecified.
-        DateTimeOffset? updatedTo = updated != null ? new DateTimeOffset(updated.GetValueOrDefault()) : null;
-        UpdatedTo = updatedTo;
+        UpdatedTo = updated != null ? new DateTimeOffset(updated.GetValueOrDefault()) : null;
     }
 
     /// <summary>
@@ -295,8 +294,7 @@ public class AssetMetaData : MetaData
         el.Add(new XElement(ISBN, Isbn));
         // A null element from ToXml is skipped by Add, so data read without extended metadata
         // writes none back.
-        var xm = AssetExtendedMetaDataField.ToXml(ExtendedMetaData);
-        el.Add(xm);
+        el.Add(AssetExtendedMetaDataField.ToXml(ExtendedMetaData));
         if (Schema >= 4)
             el.Add(new XElement(NEWUNTIL, NewUntil));
         el.Add(new XElement(UPDATEDTO, UpdatedTo));

@@ -129,8 +129,7 @@ namespace Elmelia.Core.Assets
             // might come back without URL property
             try
             {
-                var url = _bucket.GetStringValue(URL);
-                Url = url;
+                Url = _bucket.GetStringValue(URL);
             }
             catch (Exception) { 
                 Url = string.Empty;
