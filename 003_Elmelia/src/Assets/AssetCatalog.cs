@@ -11,11 +11,11 @@ namespace Assets
 {
     public sealed class AssetCatalog
     {
-        private List<AssetDescriptor2> _keys = new List<AssetDescriptor2>();
+        private List<AssetCatalogEntry> _entries = new List<AssetCatalogEntry>();
 
-        public AssetCatalog(IEnumerable<AssetDescriptor2> keys, DateTime created)
+        public AssetCatalog(IEnumerable<AssetCatalogEntry> entries, DateTime created)
         {
-            _keys = keys.ToList();
+            _entries = entries.ToList();
             CreationDate = created;
         }
 
@@ -25,7 +25,7 @@ namespace Assets
             CreationDate = (DateTime)x.Element("CreationDate");
             foreach (var z in x.Elements("Asset"))
             {
-                _keys.Add(new AssetDescriptor2(z));
+                _entries.Add(new AssetCatalogEntry(z));
             }   
         }
 
@@ -35,7 +35,7 @@ namespace Assets
         {
             var x = new XElement("ActivityKeys");
             x.Add(new XElement("CreationDate", CreationDate));
-            foreach (var record in _keys)
+            foreach (var record in _entries)
             {
                 x.Add(record.ToXml());
             }
@@ -45,6 +45,6 @@ namespace Assets
         /// <summary>
         /// Exposes the stored list itself, not a copy.
         /// </summary>
-        public IEnumerable<AssetDescriptor2> Items => _keys;
+        public IEnumerable<AssetCatalogEntry> Items => _entries;
     }
 }

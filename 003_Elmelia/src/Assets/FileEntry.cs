@@ -28,13 +28,13 @@ namespace Assets
         /// Every field is set once in a constructor and only read afterwards.
         /// </summary>
         private readonly FileId fileId;
-        private readonly AssetException relativeFileLocation;
+        private readonly EncryptedFileLocation relativeFileLocation;
         private readonly Int32 approxSizeInKilobytes;
         private readonly EncryptedFileFormat encryptedFileFormat;
         private readonly String title;
 
         public FileEntry(FileId fileId,
-                         AssetException relativeFileLocation,
+                         EncryptedFileLocation relativeFileLocation,
                          Int32 approxSizeInKilobytes,
                          EncryptedFileFormat encryptedFileFormat,
                          String title) : base(ResourceBlob.ReadInt32(420))
@@ -50,7 +50,7 @@ namespace Assets
         {
             // new Guid throws FormatException if the stored id text is not in a GUID form.
             fileId = new FileId(new Guid(Properties.GetString(EncryptedFileFileIdPropertyName)));
-            relativeFileLocation = new AssetException(Properties.GetString(EncryptedFileLocationPropertyName));
+            relativeFileLocation = new EncryptedFileLocation(Properties.GetString(EncryptedFileLocationPropertyName));
             approxSizeInKilobytes = Properties.GetInt32(EncryptedFileApproxSizeInKilobytesPropertyName);
             var format = Properties.GetString(EncryptedFileFormatPropertyName);
             // With ignoreCase true, text that differs from a member name only in letter case still
@@ -61,7 +61,7 @@ namespace Assets
 
         public FileId FileId { get { return fileId; } }
 
-        public AssetException Location { get { return relativeFileLocation; } }
+        public EncryptedFileLocation Location { get { return relativeFileLocation; } }
 
         public Int32 ApproxSizeInKilobytes { get { return approxSizeInKilobytes; } }
 
@@ -75,7 +75,7 @@ namespace Assets
 
             element.Add(new XElement(EncryptedFileFileIdPropertyName, FileId.ToString()));
             // Location is written as its UriText, which the element constructor passes back into
-            // AssetException.
+            // EncryptedFileLocation.
             element.Add(new XElement(EncryptedFileLocationPropertyName, Location.UriText));
             element.Add(new XElement(EncryptedFileApproxSizeInKilobytesPropertyName, ApproxSizeInKilobytes));
             // The enum is written by its member name, the form that Enum.Parse reads back.

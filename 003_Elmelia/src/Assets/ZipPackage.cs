@@ -25,7 +25,7 @@ namespace Assets
         public readonly ZipArchive Archive;
 
         /// <summary>
-        /// Guards Dispose2 so the archive is disposed at most once.
+        /// Guards Dispose so the archive is disposed at most once.
         /// </summary>
         private bool disposed;
 
@@ -75,15 +75,15 @@ namespace Assets
             return new ZipPackage(stream);
         }
 
-        public void WriteManifestPart(AssetDescriptor2 part, string name)
+        public void WriteManifestPart(AssetCatalogEntry part, string name)
         {
             this.WriteXml(name, part.ToXml());
         }
 
-        public IEnumerable<AssetDescriptor2> ReadManifestParts()
+        public IEnumerable<AssetCatalogEntry> ReadManifestParts()
         {
             return this.ReadXml(StringExtensions.Token2)
-                .Select(x => new AssetDescriptor2(x));
+                .Select(x => new AssetCatalogEntry(x));
         }
 
         public void WriteResourcePart(AssetEntitlement part, string name)
@@ -124,7 +124,7 @@ namespace Assets
             this.WriteStream(idName, stream);
         }
 
-        public IEnumerable<Tuple<AssetId, BinaryPayload>> LoadAssets(IEnumerable<AssetDescriptor2> parts)
+        public IEnumerable<Tuple<AssetId, BinaryPayload>> LoadAssets(IEnumerable<AssetCatalogEntry> parts)
         {
             // Maps each config file name, with its directory stripped, to the id of the descriptor
             // that declared it.
@@ -234,13 +234,13 @@ namespace Assets
             long length = entry.Length;
             // Entries of up to int.MaxValue bytes get a buffer preallocated to their exact length.
             // Longer entries fall back to a growing buffer.
-            bool canSeek = length <= int.MaxValue;
+            bool fitsInInt32 = length <= int.MaxValue;
 
             using (var otherStream = entry.Open())
             {
                 MemoryStream memoryStream;
 
-                if (canSeek)
+                if (fitsInInt32)
                 {
                     memoryStream = new MemoryStream((int) length);
                 }
@@ -278,7 +278,7 @@ namespace Assets
             return folder.TrimEnd(new[] { '\\' });
         }
 
-        protected void Dispose2(bool disposing)
+        protected void Dispose(bool disposing)
         {
             if (!this.disposed)
             {
@@ -297,7 +297,7 @@ namespace Assets
 
         public void Dispose()
         {
-            this.Dispose2(true);
+            this.Dispose(true);
         }
 
         #endregion

@@ -5,14 +5,14 @@ using System.Xml.Linq;
 using Elmelia.Core.Ids;
 
 namespace Assets {
-    public sealed class AssetDescriptor2 {
+    public sealed class AssetCatalogEntry {
         private readonly AssetId assetId;
         private readonly AssetMetaData metaData;
-        private readonly LedgerException coverImageLocation;
+        private readonly CoverImageLocation coverImageLocation;
         private readonly FileEntryList encryptedFiles;
         private readonly bool isSubscriptionAsset;
 
-        public AssetDescriptor2(AssetId id, AssetMetaData md, FileEntryList ft, LedgerException cl, bool isSubscriptionAsset = false) {
+        public AssetCatalogEntry(AssetId id, AssetMetaData md, FileEntryList ft, CoverImageLocation cl, bool isSubscriptionAsset = false) {
             assetId = id;
             metaData = md;
             encryptedFiles = ft;
@@ -20,10 +20,10 @@ namespace Assets {
             this.isSubscriptionAsset = isSubscriptionAsset;
         }
 
-        public AssetDescriptor2(XElement element) {
+        public AssetCatalogEntry(XElement element) {
             assetId = new AssetId(new Guid(element.Element("id").Value));
             metaData = new AssetMetaData(element.Element("AssetMetaData"));
-            coverImageLocation = new LedgerException(element.Element("metaDataId").Value);
+            coverImageLocation = new CoverImageLocation(element.Element("metaDataId").Value);
             encryptedFiles = new FileEntryList(element.Element("eFilesId"));
             // A missing element reads as false.
             isSubscriptionAsset = (bool?)element.Element("IsSubscriptionAsset") ?? false;
@@ -31,7 +31,7 @@ namespace Assets {
 
         public AssetId AssetId => assetId;
         public AssetMetaData MetaData => metaData;
-        public LedgerException CoverImageLocation => coverImageLocation;
+        public CoverImageLocation CoverImageLocation => coverImageLocation;
         public FileEntryList EncryptedFiles => encryptedFiles;
         public bool IsSubscriptionAsset => isSubscriptionAsset;
 
