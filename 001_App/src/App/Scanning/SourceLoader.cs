@@ -13,27 +13,28 @@ namespace App.Scanning
         public static IEnumerable<SourceEntry> GetSourceEntries()
         {
             WmiEntryScanner scanner = new WmiEntryScanner();
-            List<DeviceKind> list = new List<DeviceKind>();
-            list.Add(DeviceKind.Processor);
-            list.Add(DeviceKind.BaseBoard);
-            list.Add(DeviceKind.SystemProduct);
-            list.Add(DeviceKind.DiskDrive);
-            list.Add(DeviceKind.Bios);
-            List<DeviceKind> kinds = list;
+            List<DeviceKind> kinds = new List<DeviceKind>
+            {
+                DeviceKind.Processor,
+                DeviceKind.BaseBoard,
+                DeviceKind.SystemProduct,
+                DeviceKind.DiskDrive,
+                DeviceKind.Bios
+            };
             // Byte contents are compared, so equal bytes from different kinds count as duplicates
             // and the earlier kind keeps them; for example, a board and firmware reporting the
             // same bytes yield only the board entry.
-            List<byte[]> temp = new List<byte[]>();
-            foreach (var key in kinds)
+            List<byte[]> seen = new List<byte[]>();
+            foreach (var kind in kinds)
             {
-                foreach (var id in scanner.EnumerateEntries(key))
+                foreach (var id in scanner.EnumerateEntries(kind))
                 {
-                    if(temp.Any(item=>item.SequenceEqual(id.Identity)))
+                    if(seen.Any(item=>item.SequenceEqual(id.Identity)))
                     {
                         continue;
                     }
 
-                    temp.Add(id.Identity);
+                    seen.Add(id.Identity);
 
                     yield return id;
                 }

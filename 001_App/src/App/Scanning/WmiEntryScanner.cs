@@ -19,9 +19,9 @@ namespace App.Scanning
         /// searcher, collection and enumerator are disposed when enumeration ends or the caller
         /// disposes the enumerator early.
         /// </summary>
-        public IEnumerable<SourceEntry> EnumerateEntries(DeviceKind a)
+        public IEnumerable<SourceEntry> EnumerateEntries(DeviceKind kind)
         {
-            WmiDeviceFilter filter = new WmiDeviceFilter(a);
+            WmiDeviceFilter filter = new WmiDeviceFilter(kind);
             using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("root\\CIMV2", "select * from " + filter.Class))
             {
                 using (ManagementObjectCollection managementObjectCollection = managementObjectSearcher.Get())
@@ -42,11 +42,9 @@ namespace App.Scanning
                             {
                                 continue;
                             }
-                            string text = (string)value;
-                            byte[] array;
-                            if (this.TryParseIdentifier(text, out array))
+                            if (this.TryParseIdentifier((string)value, out byte[] identity))
                             {
-                                yield return new SourceEntry(a, array);
+                                yield return new SourceEntry(kind, identity);
                             }
                         }
                     }
@@ -54,103 +52,91 @@ namespace App.Scanning
             }
         }
         /// <summary>
-        /// Returns true only when b holds bytes that passed every check. Any exception during
+        /// Returns true only when identity holds bytes that passed every check. Any exception during
         /// parsing, such as an odd-length hex string, is turned into false.
         /// </summary>
-        private bool TryParseIdentifier(string a, out byte[] b)
+        private bool TryParseIdentifier(string text, out byte[] identity)
         {
-            b = null;
-            bool result;
-            if (string.IsNullOrWhiteSpace(a))
+            identity = null;
+            if (string.IsNullOrWhiteSpace(text))
             {
-                result = false;
-                return result;
+                return false;
             }
             try
             {
-                if (this.IsPlaceholder(a) || this.IsPlaceholderPrefix(a))
+                if (this.IsPlaceholder(text) || this.IsPlaceholderPrefix(text))
                 {
-                    result = false;
-                    return result;
+                    return false;
                 }
                 // Normalize runs before the hex test, so "0xABCD12" is checked as "ABCD12". A
                 // value with an inner ':' or '-', such as "AB:CD", fails the test and falls
                 // through to the character path.
-                if (this.IsHex(this.Normalize(a)))
+                if (this.IsHex(this.Normalize(text)))
                 {
-                    b = WmiEntryScanner.HexToBytes(this.Normalize(a));
+                    identity = WmiEntryScanner.HexToBytes(this.Normalize(text));
                 }
                 else
                 {
-                    b = this.ToCharBytes(a);
+                    identity = this.ToCharBytes(text);
                 }
                 // For example, "00000000" decodes to four zero bytes, which is one distinct value,
                 // so it is rejected.
-                if (b.Distinct<byte>().Count<byte>() <= 4)
+                if (identity.Distinct().Count() <= 4)
                 {
-                    result = false;
-                    return result;
+                    return false;
                 }
             }
             catch (Exception)
             {
-                result = false;
-                return result;
+                return false;
             }
             return true;
         }
-        private bool IsPlaceholder(string a)
+        private bool IsPlaceholder(string text)
         {
-            string value = a.Trim();
-            return WmiEntryScanner.PlaceholderValues.Any((string x) => value.StartsWith(x));
+            string value = text.Trim();
+            return WmiEntryScanner.PlaceholderValues.Any(placeholder => value.StartsWith(placeholder));
         }
-        private bool IsPlaceholderPrefix(string a)
+        private bool IsPlaceholderPrefix(string text)
         {
-            string value = a.Trim();
+            string value = text.Trim();
             // A value is treated as a default pattern only when it adds fewer than 8 characters
             // after a listed prefix. Each prefix is 17 characters, so a 21-character match is
             // dropped, while a match of 25 or more characters is kept.
-            return WmiEntryScanner.PlaceholderPrefixes.Any((string x) => value.StartsWith(x) && value.Length < x.Length + 8);
+            return WmiEntryScanner.PlaceholderPrefixes.Any(prefix => value.StartsWith(prefix) && value.Length < prefix.Length + 8);
         }
-        private byte[] ToCharBytes(string a)
+        private byte[] ToCharBytes(string text)
         {
-            byte[] array = new byte[a.Length];
-            for (int i = 0; i < a.Length; i++)
+            byte[] bytes = new byte[text.Length];
+            for (int i = 0; i < text.Length; i++)
             {
-                array[i] = (byte)a[i];
+                bytes[i] = (byte)text[i];
             }
-            return array;
+            return bytes;
         }
-        private bool IsHex(string a)
+        private bool IsHex(string text)
         {
-            char[] array = "0123456789ABCDEFabcdef".ToArray();
-            return a.All((char c) => array.Contains(c));
+            char[] hexDigits = "0123456789ABCDEFabcdef".ToArray();
+            return text.All(c => hexDigits.Contains(c));
         }
-        private string Normalize(string a)
+        private string Normalize(string text)
         {
             // "0x" is removed wherever it appears, not only at the start. Colons are trimmed from
             // both ends, but dashes only from the end.
-            string text = a.Replace("0x", "").ToUpperInvariant();
-            char[] array = new char[1];
-            array[0] = ':';
-            string text2 = text.Trim(array);
-            char[] array2 = new char[1];
-            array2[0] = '-';
-            return text2.TrimEnd(array2);
+            return text.Replace("0x", "").ToUpperInvariant().Trim(':').TrimEnd('-');
         }
         /// <summary>
         /// The loop reads pairs of characters. With an odd length, the last Substring call runs
         /// past the end and throws, which TryParseIdentifier then catches.
         /// </summary>
-        private static byte[] HexToBytes(string a)
+        private static byte[] HexToBytes(string hex)
         {
-            int num = a.Length;
-            byte[] array = new byte[num / 2];
-            for (int i = 0; i < num; i += 2)
+            byte[] bytes = new byte[hex.Length / 2];
+            for (int i = 0; i < hex.Length; i += 2)
             {
-                array[i / 2] = Convert.ToByte(a.Substring(i, 2), 16);
+                bytes[i / 2] = Convert.ToByte(hex.Substring(i, 2), 16);
             }
-            return array;
+            return bytes;
         }
         private static readonly IReadOnlyList<string> PlaceholderValues = new List<string>
         {
