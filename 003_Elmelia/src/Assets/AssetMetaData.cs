@@ -34,7 +34,7 @@ namespace Assets
         /// Categories and languages must not be null, because Distinct and Select throw
         /// ArgumentNullException on a null source.
         /// </summary>
-        public AssetMetaData(string author, IEnumerable<AssetDescriptor> categories, string description, string edition,
+        public AssetMetaData(string author, IEnumerable<AssetCategory> categories, string description, string edition,
             IEnumerable<string> languages, AssetId parentAssetId, string productCode, string publisher,
             DateTime? releaseDate, string subTitle, string title, bool usesWellKnownEncryptionVector,
             SeriesId seriesId, CollectionId collectionId, string keywords, bool withdrawn, bool internalOnly,
@@ -42,10 +42,10 @@ namespace Assets
             : base(CurrentVersion)
         {
             Author = author;
-            // Duplicates, as judged by AssetDescriptorComparer, collapse to one entry before
-            // sorting, so two descriptors the comparer treats as equal leave a single category.
-            Categories = categories.Distinct(AssetDescriptorComparer.Instance)
-                .OrderBy(c => c, AssetDescriptorComparer.Instance)
+            // Duplicates, as judged by AssetCategoryComparer, collapse to one entry before
+            // sorting, so two categories the comparer treats as equal leave a single category.
+            Categories = categories.Distinct(AssetCategoryComparer.Instance)
+                .OrderBy(c => c, AssetCategoryComparer.Instance)
                 .ToList();
             CollectionId = collectionId;
             Description = description;
@@ -86,8 +86,8 @@ namespace Assets
         {
             Author = Reader.ReadNullableString("Author");
             Categories = Reader.ReadDescriptors("Categories", "Category")
-                .Distinct(AssetDescriptorComparer.Instance)
-                .OrderBy(c => c, AssetDescriptorComparer.Instance)
+                .Distinct(AssetCategoryComparer.Instance)
+                .OrderBy(c => c, AssetCategoryComparer.Instance)
                 .ToList();
 
             // An absent or empty CollectionId element gives CollectionId.Empty, the same value
@@ -181,7 +181,7 @@ namespace Assets
 
         public string Author { get; }
 
-        public IReadOnlyList<AssetDescriptor> Categories { get; }
+        public IReadOnlyList<AssetCategory> Categories { get; }
 
         public CollectionId CollectionId { get; private set; }
 
