@@ -26,7 +26,7 @@ namespace Assets
 
     public abstract class SchemaRecord
     {
-        private const string SchemaAttribute = "Schema";
+        private const string SchemaElementName = "Schema";
 
         private readonly int _schema;
 
@@ -43,7 +43,7 @@ namespace Assets
             // Only this constructor sets _bucket; after the other one AppendTo and Describe write
             // nothing.
             _bucket = new XmlConfigReader(bucketElement);
-            _schema = _bucket.GetInt(SchemaAttribute);
+            _schema = _bucket.GetInt(SchemaElementName);
         }
 
         protected int Schema => _schema;
@@ -52,7 +52,7 @@ namespace Assets
 
         protected XElement CreateElement(string bucketName)
         {
-            return new XElement(bucketName, new XElement(SchemaAttribute, Schema));
+            return new XElement(bucketName, new XElement(SchemaElementName, Schema));
         }
 
         protected void AppendTo(XElement bucketElement)
@@ -62,7 +62,7 @@ namespace Assets
 
         protected void DescribeHeader(System.Text.StringBuilder text)
         {
-            text.AppendFormat("<h1>{0}, schema {1}</h1>", SchemaAttribute, _schema);
+            text.AppendFormat("<h1>{0}, schema {1}</h1>", SchemaElementName, _schema);
         }
 
         protected void Describe(System.Text.StringBuilder text)
